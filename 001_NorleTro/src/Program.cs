@@ -1139,7 +1139,7 @@ namespace NorleTro
         }
         private static bool IsInsideFolder(string baseDir, string candidatePath)
         {
-            string basePath = Path.GetFullPath(baseDir).TrimEnd('\\', '/') + @"\";
+            string basePath = Path.GetFullPath(baseDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(candidatePath);
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
         }
