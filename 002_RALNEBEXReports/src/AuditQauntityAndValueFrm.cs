@@ -144,17 +144,16 @@ namespace RALNEBEXReports
 
                         strValue = "";
                         strValue = dr[11].ToString().Trim(new Char[] { ' ', ':' }).Trim();
-                        // Expiry is written only when the Exchange text is exactly "NSEL Spot".
-                        // Any other exchange gets an empty field, so the column count stays the
-                        // same on every line.
-                        sb.Append(strLine + (STREXCHNAME != "NSEL Spot" ? "" : strValue));
+                        // Expiry is left blank when the Exchange text is exactly "NSEL Spot", a
+                        // spot market. Every other exchange gets its expiry; the column count
+                        // stays the same on every line.
+                        sb.Append(strLine + (STREXCHNAME == "NSEL Spot" ? "" : strValue));
 
                         strValue = "";
                         strValue = dr[12].ToString().Trim(new Char[] { ' ', ':' }).Trim();
-                        // Strike Price is stored in hundredths, so "12550" prints "125.50". This
-                        // column is scaled without the empty/"-1" pass-through used below, so "-1"
-                        // prints "-0.01".
-                        sb.Append(strLine + GetValueDividedByHundred(strValue));
+                        // Strike Price is stored in hundredths, so "12550" prints "125.50". Empty
+                        // and "-1" pass through unchanged, as in the value columns below.
+                        sb.Append(strLine + ((strValue != null && strValue != "" && strValue != "-1") ? GetValueDividedByHundred(strValue) : strValue));
 
                         strValue = "";
                         strValue = dr[13].ToString().Trim(new Char[] { ' ', ':' }).Trim();

@@ -25,8 +25,7 @@ namespace RALNEBEXReports
         }
 
         /// <summary>
-        /// This is the only constructor that stores the table read by the export button. The wait
-        /// cursor covers the report binding.
+        /// Stores the table read by the export button. The wait cursor covers the report binding.
         /// </summary>
         public AuditSurvFrm(DataTable  survMasterTable,string lpQuery)
         {
@@ -45,6 +44,8 @@ namespace RALNEBEXReports
 
             InitializeComponent();
             AuditSurveillanceMaster1.Database.Tables["tbl_AuditSurveillanceMasterView"].SetDataSource(survMasterView);
+            // The export button reads the view's rows from here.
+            m_survMasterTable = survMasterView.ToTable();
 
             // When the version number is below 9, the report's Text32 object is blanked.
             if (Form1.nVerNo < 9)
