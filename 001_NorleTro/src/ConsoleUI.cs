@@ -16,6 +16,9 @@ namespace NorleTro
 
         public ConsoleUI()
         {
+            // Main returns while the launcher awaits its downloads, so the awaits must go on in the
+            // thread pool: no window may make its thread's context theirs.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             Thread thread = new Thread(Run);
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
