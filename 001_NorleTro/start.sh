@@ -1,0 +1,12 @@
+#!/usr/bin/env bash
+# Starts the remote store's stand-ins, installs the client stand-in in /tmp/RALNEBEX/DietClient and
+# runs the launcher from its build folder (build first: dotnet build), under Xvfb when no display is set.
+set -e
+root=$(cd "$(dirname "$0")/.." && pwd)
+bin="$root/001_NorleTro/bin/Debug/net48"
+bash "$root/stubs/start-servers.sh"
+bash "$root/stubs/install-client.sh" /tmp/RALNEBEX/DietClient DIET "$bin/GartaFen.exe"
+cd "$bin"
+export MONO_IOMAP=all PATH="$root/stubs/regedit:$PATH" AWS_ENDPOINT_URL_S3=http://127.0.0.1:4568
+if [ -n "$DISPLAY" ]; then mono GartaFen.exe; else xvfb-run -a mono GartaFen.exe; fi
+echo "The client folder: /tmp/RALNEBEX/DietClient"; cat /tmp/RALNEBEX/DietClient/started.log
