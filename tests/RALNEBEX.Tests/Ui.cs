@@ -22,8 +22,17 @@ namespace RALNEBEX.Tests
 
         public static Form[] OpenForms()
         {
-            lock (Application.OpenForms)
-                return Application.OpenForms.Cast<Form>().ToArray();
+            while (true)
+            {
+                try
+                {
+                    return Application.OpenForms.Cast<Form>().ToArray();
+                }
+                catch (InvalidOperationException)
+                {
+                    // A window opened or closed while the list was read.
+                }
+            }
         }
 
         /// <summary>
