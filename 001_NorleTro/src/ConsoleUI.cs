@@ -13,16 +13,19 @@ namespace NorleTro
         private readonly ManualResetEvent shown = new ManualResetEvent(false);
         private Form form;
         private TextBox messages;
+        private WindowContext context;
 
         public ConsoleUI()
         {
-            // Main returns while the launcher awaits its downloads, so the awaits must go on in the
-            // thread pool: no window may make its thread's context theirs.
+            // Main returns while the launcher awaits its downloads. What follows each await of the
+            // creating thread runs on the window's thread, so a Dispose closes the window only after
+            // the work before and after it is done; no other window may take that place.
             WindowsFormsSynchronizationContext.AutoInstall = false;
             Thread thread = new Thread(Run);
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             shown.WaitOne();
+            SynchronizationContext.SetSynchronizationContext(context);
         }
 
         private void Run()
@@ -31,6 +34,8 @@ namespace NorleTro
             messages = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill };
             form.Controls.Add(messages);
             form.Shown += (sender, e) => shown.Set();
+            context = new WindowContext(form);
+            SynchronizationContext.SetSynchronizationContext(context);
             Application.Run(form);
         }
 
@@ -44,6 +49,29 @@ namespace NorleTro
         public void Dispose()
         {
             Post(() => form.Close());
+        }
+
+        /// <summary>Runs posted work on the window's thread, or in the thread pool once it is closed.</summary>
+        private class WindowContext : SynchronizationContext
+        {
+            private readonly Form window;
+
+            public WindowContext(Form window)
+            {
+                this.window = window;
+            }
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                try
+                {
+                    window.BeginInvoke(callback, state);
+                }
+                catch (InvalidOperationException)
+                {
+                    ThreadPool.QueueUserWorkItem(_ => callback(state));
+                }
+            }
         }
 
         private void Post(Action action)
