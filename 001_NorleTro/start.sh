@@ -8,5 +8,6 @@ bash "$root/stubs/start-servers.sh"
 bash "$root/stubs/install-client.sh" /tmp/RALNEBEX/DietClient DIET "$bin/GartaFen.exe"
 cd "$bin"
 export MONO_IOMAP=all PATH="$root/stubs/regedit:$PATH" AWS_ENDPOINT_URL_S3=http://127.0.0.1:4568
-if [ -n "$DISPLAY" ]; then mono GartaFen.exe; else xvfb-run -a mono GartaFen.exe; fi
+# Under Mono the tray icon's finalizer may fail as the process exits, after the launcher's work.
+if [ -n "$DISPLAY" ]; then mono GartaFen.exe || true; else xvfb-run -a mono GartaFen.exe || true; fi
 echo "The client folder: /tmp/RALNEBEX/DietClient"; cat /tmp/RALNEBEX/DietClient/started.log

@@ -91,6 +91,9 @@ namespace RALNEBEX.Tests
                 Thread.Sleep(100);
             Volatile.Write(ref done, true);
             person.Join();
+            // Its thread is gone: under Mono, the tray icon's finalizer would wait for it at exit.
+            if (Program.notify != null)
+                GC.SuppressFinalize(Program.notify);
             return Log;
         }
 
