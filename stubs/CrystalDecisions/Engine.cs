@@ -48,9 +48,9 @@ namespace CrystalDecisions.CrystalReports.Engine
             }
         }
 
-        public Table this[int index] => tables[index];
+        internal Table this[int index] => tables[index];
 
-        public int Count => tables.Count;
+        internal int Count => tables.Count;
     }
 
     public class Table
