@@ -46,6 +46,8 @@ for app in DIET:DietClient TWS:RALNEBEXClient CNT:RALNEBEXCNT Admin:RALNEBEXAdmi
 done
 
 rm -rf "${store:?}"/* && cp -r "$content"/. "$store/" && chown -R gartafen "$store"
+# A member whose settings the S3 store serves has them name S3 as the source.
+sed -i 's/"SourceType": "SFTP"/"SourceType": "S3"/' "$content/Config/MEMBER1/MemberConfig.json"
 (cd "$content" && find . -type f | while read -r f; do
     curl -sf -X PUT --data-binary "@$f" "http://127.0.0.1:4568/gartafen/${f#./}" >/dev/null
 done)

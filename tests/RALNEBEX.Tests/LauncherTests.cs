@@ -46,6 +46,7 @@ namespace RALNEBEX.Tests
 
             Assert.Equal("S3", (string)JObject.Parse(File.ReadAllText(Path.Combine(run.Work, "Config.json")))["SourceType"]);
             Assert.Equal("MEMBER1", (string)JObject.Parse(File.ReadAllText(Path.Combine(run.Work, "MemberConfig.json")))["LoginSettings"]["MemberName"]);
+            Assert.True(File.Exists(Path.Combine(run.Client, "Masters", "NSE_Securities.txt")));
             Assert.Contains("DietClient.exe started", run.Started());
         }
 
