@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace NorleTro
 {
     /// <summary>
-    /// The launcher's progress window. It runs on its own foreground UI thread, which keeps the
-    /// launcher alive while its downloads are awaited, until Dispose closes the window.
+    /// The launcher's progress window. It runs on its own foreground UI thread until Dispose
+    /// closes the window.
     /// </summary>
     public class ConsoleUI
     {
@@ -17,7 +17,7 @@ namespace NorleTro
 
         public ConsoleUI()
         {
-            // Main returns while the launcher awaits its downloads. What follows each await of the
+            // Main waits while the launcher awaits its downloads. What follows each await of the
             // creating thread runs on the window's thread, so a Dispose closes the window only after
             // the work before and after it is done; no other window may take that place.
             WindowsFormsSynchronizationContext.AutoInstall = false;

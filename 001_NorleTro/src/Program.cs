@@ -299,7 +299,7 @@ namespace NorleTro
                             }
                             WriteLog("GetVersionDetails", "step 1:", "Launcherversion :" + Local_launcherversion + "Local " + exename + " Version" + exeversion);
 
-                            LauncherProcess();
+                            LauncherProcess().GetAwaiter().GetResult();
                         }
                         catch (Exception ex)
                         {

@@ -25,6 +25,7 @@ namespace RALNEBEX.Tests
         public readonly List<string> Messages = new List<string>();
         public readonly List<string> Windows = new List<string>();
         public Func<string, DialogResult> Answer = text => DialogResult.No;
+        public string LogWhenMainReturned;
 
         static LauncherRun()
         {
@@ -85,6 +86,7 @@ namespace RALNEBEX.Tests
             main.SetApartmentState(ApartmentState.STA);
             main.Start();
             main.Join();
+            LogWhenMainReturned = Log;
             var clock = Stopwatch.StartNew();
             // The tray icon's windows stay open, as in the launcher's process.
             while (Ui.OpenForms().Any(f => !Tray(f)) && clock.Elapsed < TimeSpan.FromSeconds(60))

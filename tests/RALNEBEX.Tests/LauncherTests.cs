@@ -22,6 +22,7 @@ namespace RALNEBEX.Tests
             string log = run.Run();
 
             Assert.Contains("GartaFen Started at", log);
+            Assert.Contains("Startexe", run.LogWhenMainReturned);
             Assert.Contains("GartaFen", run.Windows);
             Assert.Equal("MEMBER1_GartaFen", Program.notify.BalloonTipTitle);
             Assert.Equal((string)run.Config["NotifyTooltip"], Program.notify.BalloonTipText);
