@@ -413,7 +413,7 @@ namespace NorleTro
                     string strsecretkey = membersettings.S3secretKey;
                     string strbucketname = membersettings.S3bucketName;
                     remotedir = membersettings.RemoteFilePath + @"Version.json";
-                    localdir = System.IO.Path.Combine(InstallationPath, "Version.json");
+                    localdir = System.IO.Path.Combine(Directory.GetCurrentDirectory(), "Version.json");
                     WriteLog("LauncherProcess", "step 2:", "versionFilePath :" + localdir);
                     consoleUI.LogMessage("Downloading version.json..");
                     WriteLog("LauncherProcess", "step 2:", "DownloadVersionFile From :" + MemberjsonData.SourceType);
@@ -675,6 +675,7 @@ namespace NorleTro
                                             WriteLog("Launcher process", "step 15:", "Unzip latest exe Started");
                                             consoleUI.LogMessage("Unzip latest exe Started..");
                                             UnzipBinaries(System.IO.Path.Combine(InstallationPath, sftpZipName));
+                                            System.IO.File.Copy(localdir, System.IO.Path.Combine(InstallationPath, "Version.json"), true);
                                             consoleUI.LogMessage("Unzip latest exe successfully done..");
                                             WriteLog("Launcher process", "step 16:", "Successfully Launching :" + exename);
                                         }

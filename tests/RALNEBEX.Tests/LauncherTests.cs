@@ -93,6 +93,7 @@ namespace RALNEBEX.Tests
             Assert.Contains(UpdateQuestion, yes.Messages);
             Assert.Equal("sample DietClient.dll\n", File.ReadAllText(Path.Combine(yes.Client, "DietClient.dll")));
             Assert.True(File.Exists(Path.Combine(yes.Client, "Release.txt")));
+            Assert.Contains("\"version\": \"1.0.0.2\"", File.ReadAllText(Path.Combine(yes.Client, "Version.json")));
             using (ZipArchive backup = System.IO.Compression.ZipFile.OpenRead(Directory.GetFiles(Path.Combine(yes.Client, "Backup"), "DIET_*.zip").Single()))
             {
                 Assert.Equal("DietClient.dll", backup.Entries.Single().FullName);
@@ -107,6 +108,7 @@ namespace RALNEBEX.Tests
             Assert.Contains("User skipped the update exe", no.Log);
             Assert.Equal("installed DietClient.dll\n", File.ReadAllText(Path.Combine(no.Client, "DietClient.dll")));
             Assert.False(File.Exists(Path.Combine(no.Client, "Release.txt")));
+            Assert.DoesNotContain("1.0.0.2", File.ReadAllText(Path.Combine(no.Client, "Version.json")));
         }
 
         [Fact]
