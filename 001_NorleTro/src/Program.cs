@@ -779,7 +779,7 @@ namespace NorleTro
                 WriteLog("MoveErrroCodefiles", "MoveErrroCodefiles", ex.Message);
             }
         }
-        public static  void startexe()
+        public static  void startexe(bool retry = true)
         {
             try
             {
@@ -816,7 +816,15 @@ namespace NorleTro
             {
                 WriteLog("Startexe", "Startexe", ex.Message);
                 consoleUI.LogMessage("Something went wrong.Contact Administrator." + ex);
-                startexe();
+                if (retry)
+                {
+                    startexe(false);
+                }
+                else
+                {
+                    MessageBox.Show("Something went wrong.Contact Administrator.");
+                    consoleUI.Dispose();
+                }
             }
         }
         private static async Task<bool> DownloadFileAsync(Chilkat.SFtp sftp, string remoteFilePath, string localFilePath)

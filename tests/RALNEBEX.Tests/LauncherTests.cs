@@ -120,6 +120,19 @@ namespace RALNEBEX.Tests
             string[] started = run.Started().Split('\n');
             Assert.Equal("regedit /S " + run.Client + "/DietClient32.reg", started[started.Length - 3]);
             Assert.Equal("DietClient.exe started", started[started.Length - 2]);
+
+            var noRegedit = new LauncherRun();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", path.Replace(Path.Combine(LauncherRun.Root, "stubs", "regedit") + ":", ""));
+            try
+            {
+                noRegedit.Run();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            Assert.Equal(new[] { "Something went wrong.Contact Administrator." }, noRegedit.Messages.Where(m => m != UpdateQuestion));
         }
 
         [Fact]
