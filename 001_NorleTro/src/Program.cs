@@ -1097,6 +1097,7 @@ namespace NorleTro
                                     {
                                         File.Delete(CurrentfilePath);
                                     }
+                                    Directory.CreateDirectory(Path.GetDirectoryName(CurrentfilePath));
                                     using (FileStream fwrite = File.Create(CurrentfilePath))
                                     {
                                         int count;

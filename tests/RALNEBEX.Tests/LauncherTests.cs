@@ -170,14 +170,14 @@ namespace RALNEBEX.Tests
         }
 
         [Fact]
-        public void UnzipSkipsAnEntryThatPointsOutsideItsFolder()
+        public void UnzipMakesTheFoldersOfItsEntriesAndSkipsAnEntryThatPointsOutsideItsFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "gartafen-unzip-" + Guid.NewGuid().ToString("N"), "inner");
             Directory.CreateDirectory(folder);
             string zip = Path.Combine(folder, "Masters.zip");
             using (var output = new ZipOutputStream(File.Create(zip)))
             {
-                foreach (string name in new[] { "../outside.txt", "inside.txt" })
+                foreach (string name in new[] { "../outside.txt", "sub/nested.txt", "inside.txt" })
                 {
                     output.PutNextEntry(new ZipEntry(name));
                     output.Write(new byte[] { 65 }, 0, 1);
@@ -186,6 +186,7 @@ namespace RALNEBEX.Tests
             Program.UnzipBinaries(zip);
 
             Assert.True(File.Exists(Path.Combine(folder, "inside.txt")));
+            Assert.True(File.Exists(Path.Combine(folder, "sub", "nested.txt")));
             Assert.False(File.Exists(Path.Combine(folder, "..", "outside.txt")));
         }
     }
