@@ -106,11 +106,9 @@ namespace RALNEBEXReports
                 // header must list its names in the same order as dr[0] to dr[25].
                 if (oSaveFileDialog.FilterIndex == 1)
                 {
-                    strheader = "Date     Operation     TemplateName     MarketSegment     Symbol     Series     ScripCode     MarginPercentage     BuyAllowed     SellAllowed     IntradayBuySqOffAllowed     IntradaySellSqOffAllowed     ExpiryBuySqOffAllowed     ExpirySellSqoffAllowed     Type     FutureorOption      AwayFromSpotPercentageITM     AwayFromSpotPercentageOTM     IntheMoneyPercentage_Buy_Max     IntheMoneyPercentage_Sell_Min     OuttheMoneyPercentage_Buy_Max     OuttheMoneyPercentage_Sell_Min     ShortSellMarginPercentage     GroupId     UpdatedBy     LastUpdatedTime";
+                    strheader = "Date\tOperation\tTemplateName\tMarketSegment\tSymbol\tSeries\tScripCode\tMarginPercentage\tBuyAllowed\tSellAllowed\tIntradayBuySqOffAllowed\tIntradaySellSqOffAllowed\tExpiryBuySqOffAllowed\tExpirySellSqoffAllowed\tType\tFutureorOption\tAwayFromSpotPercentageITM\tAwayFromSpotPercentageOTM\tIntheMoneyPercentage_Buy_Max\tIntheMoneyPercentage_Sell_Min\tOuttheMoneyPercentage_Buy_Max\tOuttheMoneyPercentage_Sell_Min\tShortSellMarginPercentage\tGroupId\tUpdatedBy\tLastUpdatedTime";
                     writer.WriteLine(strheader);
-                    // The separator for this filter keeps a double quote on each side of the gap
-                    // between fields.
-                    strLine = "\"     \"";
+                    strLine = "\t";
                 }
                 else if (oSaveFileDialog.FilterIndex == 2)
                 {

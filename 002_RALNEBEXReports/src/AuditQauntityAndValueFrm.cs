@@ -76,11 +76,9 @@ namespace RALNEBEXReports
                 // below.
                 if (oSaveFileDialog.FilterIndex == 1)
                 {
-                    strheader = "Date     Operation     User Id     Group Id     Exchange     Template Name     Product Type     Instrument Name     Scrip Code     Symbol     Series/Group     Expiry     Strike Price     Option Type     Gross Buy Quantity - Daily     Gross Sell Quantity - Daily     Gross Buy Value - Daily     Gross Sell Value - Daily     Net Quantity - Daily     Net Lot - Daily     Net Buy Value - Daily     Net Sell Value - Daily     Turnover - Daily     Gross Buy Quantity - Expiry     Gross Sell Quantity - Expiry     Gross Buy Value - Expiry     Gross Sell Value - Expiry     Net Quantity - Expiry     Net Lot - Expiry     Net Buy Value - Expiry     Net Sell Value - Expiry     Turnover - Expiry     Max Single Order Value     Max Single Order Qty     Minimum Single Order Value     Minimum Single Order Qty     Pending Order Value     Pending Buy Order Value     Pending Sell Order Value";
+                    strheader = "Date\tOperation\tUser Id\tGroup Id\tExchange\tTemplate Name\tProduct Type\tInstrument Name\tScrip Code\tSymbol\tSeries/Group\tExpiry\tStrike Price\tOption Type\tGross Buy Quantity - Daily\tGross Sell Quantity - Daily\tGross Buy Value - Daily\tGross Sell Value - Daily\tNet Quantity - Daily\tNet Lot - Daily\tNet Buy Value - Daily\tNet Sell Value - Daily\tTurnover - Daily\tGross Buy Quantity - Expiry\tGross Sell Quantity - Expiry\tGross Buy Value - Expiry\tGross Sell Value - Expiry\tNet Quantity - Expiry\tNet Lot - Expiry\tNet Buy Value - Expiry\tNet Sell Value - Expiry\tTurnover - Expiry\tMax Single Order Value\tMax Single Order Qty\tMinimum Single Order Value\tMinimum Single Order Qty\tPending Order Value\tPending Buy Order Value\tPending Sell Order Value";
                     writer.WriteLine(strheader);
-                    // The separator for this filter keeps a double quote on each side of the gap
-                    // between fields.
-                    strLine = "\"     \"";
+                    strLine = "\t";
                 }
                 else if (oSaveFileDialog.FilterIndex == 2)
                 {

@@ -109,12 +109,12 @@ namespace RALNEBEXReports
                 // the filter list in that order.
                 if (saveFileDialog1.FilterIndex == 1)
                 {
-                   headerString1 = "Date     Operation       UpdatedBy       User Id     Group Code      Token       Symbol      Series      InstrumentName      ExpiryDate     StrikePrice     OptionType      Periodicity     RetainMultiplier        OverRuleCRPLimitInclusionFlag       MTMLimitInclusion       MarginAndExposureLimitInclusion     OptionLimitInclusion        CASHDeposit     ADHOCDeposit        NotionalDeposit     MiscellaneousDeposit        ManualCollateral        OverDraft       DPCollateral        POOLCollateral      SecurityCollateral      DPCreditForSale     POOLCreditForSale       SARCreditForSale        DPPledgeCollateral      POOLPledgeCollateral     OptionCFS        MaxOptionCFS        MaxCollateral       MaxCFS      GrossExposureMultipler      GrossExposureLimit      NetPurchaseMultiplier       NetPurchaseLimit        NetSaleMultiplier       NetSaleLimit        NetPremiumMultiplier        NetPremiumLimit     NetWriteMultiplier      NetWriteLimit       NetPositionMultiplier       NetPositionLimit        TurnoverMultiplier      TurnoverLimit       MTMMultiplier       MTMLimit        MarginMultiplier        MarginLimit     GrossOrNet      UserCategory        MaxSingleTransValue        MaxSingleTransQty      PendingOrdersLimit     NetQuantityLimit     Remarks       RecordNumber";
+                   headerString1 = "Date\tOperation\tUpdatedBy\tUser Id\tGroup Code\tToken\tSymbol\tSeries\tInstrumentName\tExpiryDate\tStrikePrice\tOptionType\tPeriodicity\tRetainMultiplier\tOverRuleCRPLimitInclusionFlag\tMTMLimitInclusion\tMarginAndExposureLimitInclusion\tOptionLimitInclusion\tCASHDeposit\tADHOCDeposit\tNotionalDeposit\tMiscellaneousDeposit\tManualCollateral\tOverDraft\tDPCollateral\tPOOLCollateral\tSecurityCollateral\tDPCreditForSale\tPOOLCreditForSale\tSARCreditForSale\tDPPledgeCollateral\tPOOLPledgeCollateral\tOptionCFS\tMaxOptionCFS\tMaxCollateral\tMaxCFS\tGrossExposureMultipler\tGrossExposureLimit\tNetPurchaseMultiplier\tNetPurchaseLimit\tNetSaleMultiplier\tNetSaleLimit\tNetPremiumMultiplier\tNetPremiumLimit\tNetWriteMultiplier\tNetWriteLimit\tNetPositionMultiplier\tNetPositionLimit\tTurnoverMultiplier\tTurnoverLimit\tMTMMultiplier\tMTMLimit\tMarginMultiplier\tMarginLimit\tGrossOrNet\tUserCategory\tMaxSingleTransValue\tMaxSingleTransQty\tPendingOrdersLimit\tNetQuantityLimit\tRemarks\tRecordNumber";
 
 
                    sw.WriteLine(headerString1);
 
-                   headerString2 = "\"     \"";
+                   headerString2 = "\t";
 
 
                 }
