@@ -157,7 +157,7 @@ namespace RALNEBEXReports
                         strValue = dr[13].ToString().Trim(new Char[] { ' ', ':' }).Trim();
                         // Option Type is left blank when Instrument Name starts with "FUT". An
                         // instrument that is null, empty or "-1" keeps the stored value.
-                        sb.Append(strLine + (((strInstrument != null && strInstrument != "" && strInstrument != "-1") && strInstrument.Substring(0,3) == "FUT") ? "" : strValue));
+                        sb.Append(strLine + (((strInstrument != null && strInstrument != "" && strInstrument != "-1") && strInstrument.StartsWith("FUT")) ? "" : strValue));
 
 
                         // Quantity and lot columns are written as stored. Only value columns are

@@ -172,9 +172,8 @@ namespace RALNEBEXReports
                         sb.Append(headerString2 + ConvertToString(t[11]).Trim(new char[] { ' ', ':' }).Trim());
                         sb.Append(headerString2 + GetPeriodicity(ConvertToString(t[12]).Trim(new char[] { ' ', ':' }).Trim() ));
                         sTmp = ConvertToString(t[13]).Trim(new char[] { ' ', ':' }).Trim();
-                        // This keeps the untranslated value of column 13, because the branch
-                        // further down compares against it after GetOnOFF has already written the
-                        // readable form.
+                        // This keeps the untranslated value of column 13 for the branch further
+                        // down, which reads it through GetOnOFF as well.
                         sMTMFlag = sTmp;
                         sb.Append(headerString2 + GetOnOFF(sTmp) );
                         sTmp = ConvertToString(t[14]).Trim(new char[] { ' ', ':' }).Trim();
@@ -207,11 +206,10 @@ namespace RALNEBEXReports
 
 
                         sTmp = ConvertToString(t[31]).Trim(new char[] { ' ', ':' }).Trim();
-                        // The scale of column 31 depends on the raw text kept from column 13 in
-                        // sMTMFlag, not on the ON/OFF text written for it. Only an exact "OFF"
-                        // divides by 100 (12345 gives 123.45); any other value divides by 10,000
-                        // (25000 gives 2.500).
-                        if (sMTMFlag == "OFF")
+                        // The scale of column 31 depends on the flag kept from column 13 in
+                        // sMTMFlag. OFF ("0") divides by 100 (12345 gives 123.45); any other value
+                        // divides by 10,000 (25000 gives 2.500).
+                        if (GetOnOFF(sMTMFlag) == "OFF")
                         {
                             sb.Append(headerString2 + GetValueDividedByHundred(sTmp));
 
@@ -271,9 +269,8 @@ namespace RALNEBEXReports
 
                         sb.Append(headerString2 + ConvertToString(t[60]).Trim(new char[] { ' ', ':' }).Trim());
 
-                        // The running row number is formatted with "f" in the current culture, so
-                        // the third row is written as "3.00" under en-US.
-                        sb.Append(headerString2 + irow.ToString("f"));
+                        // The running row number is written as a whole number: 1, 2, 3.
+                        sb.Append(headerString2 + irow.ToString());
 
 
 
