@@ -214,10 +214,13 @@ namespace RALNEBEXReports
                 }
                 catch (Exception ex)
                 {
+                    // Closing and returning here means the success message appears only when every
+                    // row was written. Rows before the failing one remain in the file.
                     MessageBox.Show("Error :" + ex.Message);
+                    writer.Close();
+                    return;
                 }
 
-                // This is reached after an error as well, so the file is closed in both cases.
                 writer.Close();
                 MessageBox.Show("Data successfully export!", "AuditProductWiseScripBasket", MessageBoxButtons.OK);
             }

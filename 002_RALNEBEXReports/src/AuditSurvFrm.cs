@@ -284,6 +284,11 @@ namespace RALNEBEXReports
                 catch (Exception es)
                 {
                     ActivityLog.WriteLine(es.ToString());
+                    // The rows before the failing one remain in the file; no success is reported.
+                    MessageBox.Show("Error :" + es.Message);
+                    sw.Close();
+                    this.Cursor = Cursors.Default;
+                    return;
                 }
 
               // Closing the writer also closes the FileStream opened for it.
