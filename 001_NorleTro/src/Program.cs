@@ -37,6 +37,7 @@ namespace NorleTro
         public static  System.Threading.Thread syncThread;
         public static string  membername = "";
         public static bool SFTPconnectFlag = true, S3connectFlag = true;
+        private static bool exeStarted = false;
         private static ConsoleUI consoleUI;
         public static string Reg_batname, Reg_Filename;
 
@@ -781,6 +782,11 @@ namespace NorleTro
         }
         public static  void startexe(bool retry = true)
         {
+            // Several failure paths end here in one run; the client is started once.
+            if (exeStarted)
+            {
+                return;
+            }
             try
             {
                 
@@ -809,6 +815,7 @@ namespace NorleTro
                 if (System.IO.File.Exists(System.IO.Path.Combine(InstallationPath, exename)))
                 {
                     p.Start();
+                    exeStarted = true;
                 }
                 consoleUI.Dispose();
             }

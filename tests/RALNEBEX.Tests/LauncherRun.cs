@@ -31,6 +31,8 @@ namespace RALNEBEX.Tests
         {
             Shell("stubs/start-servers.sh");
             Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:4568");
+            Environment.SetEnvironmentVariable("AWS_RETRY_MODE", "standard");
+            Environment.SetEnvironmentVariable("AWS_MAX_ATTEMPTS", "1");
             Environment.SetEnvironmentVariable("PATH", Path.Combine(Root, "stubs", "regedit") + ":" + Environment.GetEnvironmentVariable("PATH"));
         }
 
@@ -53,6 +55,7 @@ namespace RALNEBEX.Tests
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ODINLOGO.ico"), Path.Combine(Work, "ODINLOGO.ico"));
             // A new process starts with these unset; Main sets the rest again.
             SetStatic("MemberjsonData", null);
+            SetStatic("exeStarted", false);
             SetStatic("remote_launcherversion", "");
             SetStatic("Local_launcherversion", "");
             Environment.CurrentDirectory = Work;

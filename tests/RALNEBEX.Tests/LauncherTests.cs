@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json.Linq;
@@ -151,6 +152,20 @@ namespace RALNEBEX.Tests
             Assert.Contains("S3bucket Path not exist", log);
             Assert.Contains("Member Config not able to download properly", log);
             Assert.Contains("DietClient.exe started", unknownMember.Started());
+
+            var offline = new LauncherRun();
+            offline.Config["LoginSettings"]["port"] = 1;
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:1");
+            try
+            {
+                offline.Run();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:4568");
+            }
+            Thread.Sleep(1000);
+            Assert.Single(offline.Started().Split('\n'), line => line == "DietClient.exe started");
         }
 
         [Fact]
