@@ -102,6 +102,21 @@ namespace RALNEBEX.Tests
             return Log;
         }
 
+        /// <summary>Runs the launcher with an environment variable set for this run only.</summary>
+        public string RunWith(string variable, string value)
+        {
+            string old = Environment.GetEnvironmentVariable(variable);
+            Environment.SetEnvironmentVariable(variable, value);
+            try
+            {
+                return Run();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(variable, old);
+            }
+        }
+
         /// <summary>What the client stand-ins recorded, once the client itself has started.</summary>
         public string Started()
         {

@@ -123,16 +123,7 @@ namespace RALNEBEX.Tests
             Assert.Equal("DietClient.exe started", started[started.Length - 2]);
 
             var noRegedit = new LauncherRun();
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", path.Replace(Path.Combine(LauncherRun.Root, "stubs", "regedit") + ":", ""));
-            try
-            {
-                noRegedit.Run();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-            }
+            noRegedit.RunWith("PATH", Environment.GetEnvironmentVariable("PATH").Replace(Path.Combine(LauncherRun.Root, "stubs", "regedit") + ":", ""));
             Assert.Equal(new[] { "Something went wrong.Contact Administrator." }, noRegedit.Messages.Where(m => m != UpdateQuestion));
         }
 
@@ -155,15 +146,7 @@ namespace RALNEBEX.Tests
 
             var offline = new LauncherRun();
             offline.Config["LoginSettings"]["port"] = 1;
-            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:1");
-            try
-            {
-                offline.Run();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:4568");
-            }
+            offline.RunWith("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:1");
             Thread.Sleep(1000);
             Assert.Single(offline.Started().Split('\n'), line => line == "DietClient.exe started");
         }
