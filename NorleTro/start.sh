@@ -3,7 +3,7 @@
 # runs the launcher from its build folder (build first: dotnet build), under Xvfb when no display is set.
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
-bin="$root/001_NorleTro/bin/Debug/net48"
+bin="$root/NorleTro/bin/Debug/net48"
 bash "$root/stubs/start-servers.sh"
 bash "$root/stubs/install-client.sh" /tmp/RALNEBEX/DietClient DIET "$bin/GartaFen.exe"
 cd "$bin"
