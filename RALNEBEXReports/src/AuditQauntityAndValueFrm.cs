@@ -2,12 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using System.Security.Cryptography;
-using System.Web;
-using System.Xml.XPath;
-using System.Text.RegularExpressions;
 using System.IO;
-using System.Net.Sockets;
 using System.Globalization;
 
 namespace RALNEBEXReports

@@ -1,14 +1,8 @@
 using System;
 using System.Data;
-using System.IO;
-using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using CrystalDecisions.Windows.Forms;
-using CrystalDecisions.Shared;
-using System.Text.RegularExpressions;
 using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.ReportSource;
 
 
 
