@@ -93,40 +93,40 @@ namespace RALNEBEXReports
                 // before a failure are kept.
                 sw.AutoFlush = true;
 
-                string headerString1 = "";
-                // Every field after the first is prefixed with headerString2, so this string acts
+                string strheader = "";
+                // Every field after the first is prefixed with strLine, so this string acts
                 // as the field separator for the chosen format.
-                string headerString2 = "";
+                string strLine = "";
                 
 
                 // FilterIndex is one-based, so 1, 2 and 3 match the tab, comma and pipe entries of
                 // the filter list in that order.
                 if (saveFileDialog1.FilterIndex == 1)
                 {
-                   headerString1 = "Date\tOperation\tUpdatedBy\tUser Id\tGroup Code\tToken\tSymbol\tSeries\tInstrumentName\tExpiryDate\tStrikePrice\tOptionType\tPeriodicity\tRetainMultiplier\tOverRuleCRPLimitInclusionFlag\tMTMLimitInclusion\tMarginAndExposureLimitInclusion\tOptionLimitInclusion\tCASHDeposit\tADHOCDeposit\tNotionalDeposit\tMiscellaneousDeposit\tManualCollateral\tOverDraft\tDPCollateral\tPOOLCollateral\tSecurityCollateral\tDPCreditForSale\tPOOLCreditForSale\tSARCreditForSale\tDPPledgeCollateral\tPOOLPledgeCollateral\tOptionCFS\tMaxOptionCFS\tMaxCollateral\tMaxCFS\tGrossExposureMultipler\tGrossExposureLimit\tNetPurchaseMultiplier\tNetPurchaseLimit\tNetSaleMultiplier\tNetSaleLimit\tNetPremiumMultiplier\tNetPremiumLimit\tNetWriteMultiplier\tNetWriteLimit\tNetPositionMultiplier\tNetPositionLimit\tTurnoverMultiplier\tTurnoverLimit\tMTMMultiplier\tMTMLimit\tMarginMultiplier\tMarginLimit\tGrossOrNet\tUserCategory\tMaxSingleTransValue\tMaxSingleTransQty\tPendingOrdersLimit\tNetQuantityLimit\tRemarks\tRecordNumber";
+                   strheader = "Date\tOperation\tUpdatedBy\tUser Id\tGroup Code\tToken\tSymbol\tSeries\tInstrumentName\tExpiryDate\tStrikePrice\tOptionType\tPeriodicity\tRetainMultiplier\tOverRuleCRPLimitInclusionFlag\tMTMLimitInclusion\tMarginAndExposureLimitInclusion\tOptionLimitInclusion\tCASHDeposit\tADHOCDeposit\tNotionalDeposit\tMiscellaneousDeposit\tManualCollateral\tOverDraft\tDPCollateral\tPOOLCollateral\tSecurityCollateral\tDPCreditForSale\tPOOLCreditForSale\tSARCreditForSale\tDPPledgeCollateral\tPOOLPledgeCollateral\tOptionCFS\tMaxOptionCFS\tMaxCollateral\tMaxCFS\tGrossExposureMultipler\tGrossExposureLimit\tNetPurchaseMultiplier\tNetPurchaseLimit\tNetSaleMultiplier\tNetSaleLimit\tNetPremiumMultiplier\tNetPremiumLimit\tNetWriteMultiplier\tNetWriteLimit\tNetPositionMultiplier\tNetPositionLimit\tTurnoverMultiplier\tTurnoverLimit\tMTMMultiplier\tMTMLimit\tMarginMultiplier\tMarginLimit\tGrossOrNet\tUserCategory\tMaxSingleTransValue\tMaxSingleTransQty\tPendingOrdersLimit\tNetQuantityLimit\tRemarks\tRecordNumber";
 
 
-                   sw.WriteLine(headerString1);
+                   sw.WriteLine(strheader);
 
-                   headerString2 = "\t";
+                   strLine = "\t";
 
 
                 }
                 else if (saveFileDialog1.FilterIndex == 2)
                 {
 
-                    headerString1 = "Date,Operation,UpdatedBy,User Id,Group Code,Token,Symbol,Series,InstrumentName,ExpiryDate,StrikePrice,OptionType,Periodicity,RetainMultiplier,OverRuleCRPLimitInclusionFlag,MTMLimitInclusion,MarginAndExposureLimitInclusion,OptionLimitInclusion,CASHDeposit,ADHOCDeposit,NotionalDeposit,MiscellaneousDeposit,ManualCollateral,OverDraft,DPCollateral,POOLCollateral,SecurityCollateral,DPCreditForSale,POOLCreditForSale,SARCreditForSale,DPPledgeCollateral,POOLPledgeCollateral,OptionCFS,MaxOptionCFS,MaxCollateral,MaxCFS,GrossExposureMultipler,GrossExposureLimit,NetPurchaseMultiplier,NetPurchaseLimit,NetSaleMultiplier,NetSaleLimit,NetPremiumMultiplier,NetPremiumLimit,NetWriteMultiplier,NetWriteLimit,NetPositionMultiplier,NetPositionLimit,TurnoverMultiplier,TurnoverLimit,MTMMultiplier,MTMLimit,MarginMultiplier,MarginLimit,GrossOrNet,UserCategory,MaxSingleTransValue,MaxSingleTransQty,PendingOrdersLimit,NetQuantityLimit,Remarks,RecordNumber";
+                    strheader = "Date,Operation,UpdatedBy,User Id,Group Code,Token,Symbol,Series,InstrumentName,ExpiryDate,StrikePrice,OptionType,Periodicity,RetainMultiplier,OverRuleCRPLimitInclusionFlag,MTMLimitInclusion,MarginAndExposureLimitInclusion,OptionLimitInclusion,CASHDeposit,ADHOCDeposit,NotionalDeposit,MiscellaneousDeposit,ManualCollateral,OverDraft,DPCollateral,POOLCollateral,SecurityCollateral,DPCreditForSale,POOLCreditForSale,SARCreditForSale,DPPledgeCollateral,POOLPledgeCollateral,OptionCFS,MaxOptionCFS,MaxCollateral,MaxCFS,GrossExposureMultipler,GrossExposureLimit,NetPurchaseMultiplier,NetPurchaseLimit,NetSaleMultiplier,NetSaleLimit,NetPremiumMultiplier,NetPremiumLimit,NetWriteMultiplier,NetWriteLimit,NetPositionMultiplier,NetPositionLimit,TurnoverMultiplier,TurnoverLimit,MTMMultiplier,MTMLimit,MarginMultiplier,MarginLimit,GrossOrNet,UserCategory,MaxSingleTransValue,MaxSingleTransQty,PendingOrdersLimit,NetQuantityLimit,Remarks,RecordNumber";
 
-                    sw.WriteLine(headerString1);
+                    sw.WriteLine(strheader);
 
-                    headerString2 = ",";
+                    strLine = ",";
 
                 }
                 else if (saveFileDialog1.FilterIndex == 3)
                 {
-                    headerString1 = "Date|Operation|UpdatedBy|User Id|Group Code|Token|Symbol|Series|InstrumentName|ExpiryDate|StrikePrice|OptionType|Periodicity|RetainMultiplier|OverRuleCRPLimitInclusionFlag|MTMLimitInclusion|MarginAndExposureLimitInclusion|OptionLimitInclusion|CASHDeposit|ADHOCDeposit|NotionalDeposit|MiscellaneousDeposit|ManualCollateral|OverDraft|DPCollateral|POOLCollateral|SecurityCollateral|DPCreditForSale|POOLCreditForSale|SARCreditForSale|DPPledgeCollateral|POOLPledgeCollateral|OptionCFS|MaxOptionCFS|MaxCollateral|MaxCFS|GrossExposureMultipler|GrossExposureLimit|NetPurchaseMultiplier|NetPurchaseLimit|NetSaleMultiplier|NetSaleLimit|NetPremiumMultiplier|NetPremiumLimit|NetWriteMultiplier|NetWriteLimit|NetPositionMultiplier|NetPositionLimit|TurnoverMultiplier|TurnoverLimit|MTMMultiplier|MTMLimit|MarginMultiplier|MarginLimit|GrossOrNet|UserCategory|MaxSingleTransValue|MaxSingleTransQty|PendingOrdersLimit|NetQuantityLimit|Remarks|RecordNumber";
-                    sw.WriteLine(headerString1);
-                    headerString2 = "|";
+                    strheader = "Date|Operation|UpdatedBy|User Id|Group Code|Token|Symbol|Series|InstrumentName|ExpiryDate|StrikePrice|OptionType|Periodicity|RetainMultiplier|OverRuleCRPLimitInclusionFlag|MTMLimitInclusion|MarginAndExposureLimitInclusion|OptionLimitInclusion|CASHDeposit|ADHOCDeposit|NotionalDeposit|MiscellaneousDeposit|ManualCollateral|OverDraft|DPCollateral|POOLCollateral|SecurityCollateral|DPCreditForSale|POOLCreditForSale|SARCreditForSale|DPPledgeCollateral|POOLPledgeCollateral|OptionCFS|MaxOptionCFS|MaxCollateral|MaxCFS|GrossExposureMultipler|GrossExposureLimit|NetPurchaseMultiplier|NetPurchaseLimit|NetSaleMultiplier|NetSaleLimit|NetPremiumMultiplier|NetPremiumLimit|NetWriteMultiplier|NetWriteLimit|NetPositionMultiplier|NetPositionLimit|TurnoverMultiplier|TurnoverLimit|MTMMultiplier|MTMLimit|MarginMultiplier|MarginLimit|GrossOrNet|UserCategory|MaxSingleTransValue|MaxSingleTransQty|PendingOrdersLimit|NetQuantityLimit|Remarks|RecordNumber";
+                    sw.WriteLine(strheader);
+                    strLine = "|";
 
                 }
 
@@ -151,52 +151,52 @@ namespace RALNEBEXReports
                         // removes tabs and other whitespace. For example " 12:30: " becomes
                         // "12:30".
                         sb.Append(ConvertToString(t[0]).Trim(new char[] { ' ', ':' }).Trim() );
-                        sb.Append(headerString2 + ConvertToString(t[1]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[2]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[3]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[4]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[1]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[2]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[3]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[4]).Trim(new char[] { ' ', ':' }).Trim());
                         string sTmp = ConvertToString(t[5]).Trim(new char[] { ' ', ':' }).Trim();
                         // A token of "-9" is written as ALL. Any other token is written as stored.
-                        sb.Append(headerString2 + (sTmp == "-9" ? "ALL" : sTmp));
-                        sb.Append(headerString2 + ConvertToString(t[6]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[7]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[8]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[9]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[10]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[11]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + GetPeriodicity(ConvertToString(t[12]).Trim(new char[] { ' ', ':' }).Trim() ));
+                        sb.Append(strLine + (sTmp == "-9" ? "ALL" : sTmp));
+                        sb.Append(strLine + ConvertToString(t[6]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[7]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[8]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[9]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[10]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[11]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + GetPeriodicity(ConvertToString(t[12]).Trim(new char[] { ' ', ':' }).Trim() ));
                         sTmp = ConvertToString(t[13]).Trim(new char[] { ' ', ':' }).Trim();
                         // This keeps the untranslated value of column 13 for the branch further
                         // down, which reads it through GetOnOFF as well.
                         sMTMFlag = sTmp;
-                        sb.Append(headerString2 + GetOnOFF(sTmp) );
+                        sb.Append(strLine + GetOnOFF(sTmp) );
                         sTmp = ConvertToString(t[14]).Trim(new char[] { ' ', ':' }).Trim();
-                        sb.Append(headerString2 + GetOnOFF(sTmp ));
+                        sb.Append(strLine + GetOnOFF(sTmp ));
                         // Commas inside these values become '+' so that a value holding a comma
                         // stays one field in the comma separated format. The replacement happens
                         // for every format, not only CSV.
-                        sb.Append(headerString2 + ConvertToString(t[15]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + ConvertToString(t[16]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + ConvertToString(t[17]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + ConvertToString(t[18]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[19]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[15]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + ConvertToString(t[16]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + ConvertToString(t[17]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + ConvertToString(t[18]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[19]).Trim(new char[] { ' ', ':' }).Trim());
 
                         // Deposit and collateral columns that can be unlimited go through the
                         // sentinel mapping, not through scaling.
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[20]).Trim(new char[] { ' ', ':' }).Trim()));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[21]).Trim(new char[] { ' ', ':' }).Trim()));
-                        sb.Append(headerString2 + ConvertToString(t[22]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[23]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[20]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[21]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + ConvertToString(t[22]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[23]).Trim(new char[] { ' ', ':' }).Trim());
 
                         // These collateral amounts are stored scaled by 100 and are written with
                         // two decimals.
-                        sb.Append(headerString2 + GetValueDividedByHundred(ConvertToString(t[24]).Trim(new char[] { ' ', ':' }).Trim()));
-                        sb.Append(headerString2 + GetValueDividedByHundred(ConvertToString(t[25]).Trim(new char[] { ' ', ':' }).Trim()));
-                        sb.Append(headerString2 + GetValueDividedByHundred(ConvertToString(t[26]).Trim(new char[] { ' ', ':' }).Trim()));
-                        sb.Append(headerString2 + GetValueDividedByHundred(ConvertToString(t[27]).Trim(new char[] { ' ', ':' }).Trim()));
-                        sb.Append(headerString2 + GetValueDividedByHundred(ConvertToString(t[28]).Trim(new char[] { ' ', ':' }).Trim()));
-                        sb.Append(headerString2 + ConvertToString(t[29]).Trim(new char[] { ' ', ':' }).Trim());
-                        sb.Append(headerString2 + ConvertToString(t[30]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + GetValueDividedByHundred(ConvertToString(t[24]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + GetValueDividedByHundred(ConvertToString(t[25]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + GetValueDividedByHundred(ConvertToString(t[26]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + GetValueDividedByHundred(ConvertToString(t[27]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + GetValueDividedByHundred(ConvertToString(t[28]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + ConvertToString(t[29]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[30]).Trim(new char[] { ' ', ':' }).Trim());
 
 
                         sTmp = ConvertToString(t[31]).Trim(new char[] { ' ', ':' }).Trim();
@@ -205,66 +205,66 @@ namespace RALNEBEXReports
                         // divides by 10,000 (25000 gives 2.500).
                         if (GetOnOFF(sMTMFlag) == "OFF")
                         {
-                            sb.Append(headerString2 + GetValueDividedByHundred(sTmp));
+                            sb.Append(strLine + GetValueDividedByHundred(sTmp));
 
                         }
                         else
                         {
-                            sb.Append(headerString2 + GetValueDividedByTenThousand(sTmp));
+                            sb.Append(strLine + GetValueDividedByTenThousand(sTmp));
                         }
 
 
                         // Column 32 always uses the 10,000 scale, whatever the flag in column 13.
-                        sb.Append(headerString2 + GetValueDividedByTenThousand(ConvertToString(t[32]).Trim(new char[] { ' ', ':' }).Trim()));
+                        sb.Append(strLine + GetValueDividedByTenThousand(ConvertToString(t[32]).Trim(new char[] { ' ', ':' }).Trim()));
 
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[33]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[34]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[35]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[33]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[34]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[35]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
 
-                        sb.Append(headerString2 + ConvertToString(t[36]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[37]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
-                        sb.Append(headerString2 + ConvertToString(t[38]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + ConvertToString(t[36]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[37]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[38]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
 
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[39]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
-                        sb.Append(headerString2 + ConvertToString(t[40]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[41]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[39]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[40]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[41]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + ConvertToString(t[42]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[43]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[42]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[43]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + ConvertToString(t[44]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[45]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[44]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[45]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + ConvertToString(t[46]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[47]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[46]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[47]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + ConvertToString(t[48]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[49]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[48]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[49]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + ConvertToString(t[50]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[51]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[50]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[51]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + ConvertToString(t[52]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[53]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[52]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[53]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + GetGrossNet(ConvertToString(t[54]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
-                        sb.Append(headerString2 + ConvertToString(t[55]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
+                        sb.Append(strLine + GetGrossNet(ConvertToString(t[54]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + ConvertToString(t[55]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+'));
 
-                        sb.Append(headerString2 + GetValueDividedByHundred(ConvertToString(t[56]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetValueDividedByHundred(ConvertToString(t[56]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
                         // The single-transaction value is scaled by 100, while the quantity beside
                         // it only gets the nine-digit sentinel.
-                        sb.Append(headerString2 + GetUnlimitedSingleTransQtyValue(ConvertToString(t[57]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetUnlimitedSingleTransQtyValue(ConvertToString(t[57]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
 
 
-                        sb.Append(headerString2 + GetValueDividedByHundred(ConvertToString(t[58]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
-                        sb.Append(headerString2 + GetUnlimitedValue(ConvertToString(t[59]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetValueDividedByHundred(ConvertToString(t[58]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
+                        sb.Append(strLine + GetUnlimitedValue(ConvertToString(t[59]).Trim(new char[] { ' ', ':' }).Trim().Replace(',', '+')));
 
-                        sb.Append(headerString2 + ConvertToString(t[60]).Trim(new char[] { ' ', ':' }).Trim());
+                        sb.Append(strLine + ConvertToString(t[60]).Trim(new char[] { ' ', ':' }).Trim());
 
                         // The running row number is written as a whole number: 1, 2, 3.
-                        sb.Append(headerString2 + irow.ToString());
+                        sb.Append(strLine + irow.ToString());
 
 
 
