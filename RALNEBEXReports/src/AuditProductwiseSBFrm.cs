@@ -39,23 +39,18 @@ namespace RALNEBEXReports
         /// </summary>
         private string Grade(string str)
         {
-            string strGrds = "";
-
             if (str == "1")
             {
 
-                strGrds = "I";
-                return strGrds;
+                return "I";
             }
             else if (str == "2")
             {
-                strGrds = "II";
-                return strGrds;
+                return "II";
             }
             else if (str == "3")
             {
-                strGrds = "III";
-                return strGrds;
+                return "III";
             }
             else
                 return str;
@@ -83,7 +78,7 @@ namespace RALNEBEXReports
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message.ToString());
+                    MessageBox.Show(ex.Message);
                     return;
                 }
 
@@ -199,8 +194,6 @@ namespace RALNEBEXReports
                             origin = origin.AddSeconds(unixTimeStamp);
                             str = origin.ToString("dd-MM-yyyy HH:mm:ss");
                         }
-                        else
-                            str = "";
 
                         sb.Append(strLine + str);
                         writer.WriteLine(sb.ToString());

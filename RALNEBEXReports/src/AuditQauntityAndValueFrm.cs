@@ -52,7 +52,7 @@ namespace RALNEBEXReports
                 }
                 catch(Exception ex)
                 {
-                    MessageBox.Show(ex.Message.ToString());
+                    MessageBox.Show(ex.Message);
                     return;
                 }
 
@@ -94,7 +94,7 @@ namespace RALNEBEXReports
 
                 // These carry the current row's Exchange and Instrument Name forward to the Expiry
                 // and Option Type columns. Each row sets both before they are read.
-                string STREXCHNAME = "";
+                string strExchange = "";
                 string strInstrument = "";
 
                 try
@@ -106,7 +106,6 @@ namespace RALNEBEXReports
                     for (int i = 0; i < rows.Length; i++)
                     {
                         DataRow dr = rows[i];
-                        string str = "";
                         string strValue = "";
 
                         // Each cell loses leading and trailing spaces and colons, then any other
@@ -118,7 +117,7 @@ namespace RALNEBEXReports
                         sb.Append(strLine + dr[3].ToString().Trim(new Char[] { ' ', ':' }).Trim());
 
                         strValue = dr[4].ToString().Trim(new Char[] { ' ', ':' }).Trim();
-                        STREXCHNAME = strValue;
+                        strExchange = strValue;
                         sb.Append(strLine + strValue);
                         sb.Append(strLine + dr[5].ToString().Trim(new Char[] { ' ', ':' }).Trim());
                         sb.Append(strLine + dr[6].ToString().Trim(new Char[] { ' ', ':' }).Trim());
@@ -132,7 +131,6 @@ namespace RALNEBEXReports
 
                         strValue = "";
                         strValue = dr[10].ToString().Trim(new Char[] { ' ', ':' }).Trim();
-                        str = strValue;
                         sb.Append(strLine + strValue);
 
                         strValue = "";
@@ -140,7 +138,7 @@ namespace RALNEBEXReports
                         // Expiry is left blank when the Exchange text is exactly "NSEL Spot", a
                         // spot market. Every other exchange gets its expiry; the column count
                         // stays the same on every line.
-                        sb.Append(strLine + (STREXCHNAME == "NSEL Spot" ? "" : strValue));
+                        sb.Append(strLine + (strExchange == "NSEL Spot" ? "" : strValue));
 
                         strValue = "";
                         strValue = dr[12].ToString().Trim(new Char[] { ' ', ':' }).Trim();
@@ -260,22 +258,16 @@ namespace RALNEBEXReports
         /// "123.45", and "12345.6" rounds to "123.46". Empty or non-numeric input throws
         /// FormatException.
         /// </summary>
-        private string GetValueDividedByHundred(string TYPE)
+        private string GetValueDividedByHundred(string lpstr)
         {
-            string str = "";
-            double strValue = 0;
-
-            strValue = Convert.ToDouble(TYPE);
-            strValue = strValue / 100;
+            double value = Convert.ToDouble(lpstr) / 100;
             // A newly constructed CultureInfo is writable, so changing its NumberFormat here
             // leaves shared culture objects untouched.
             NumberFormatInfo formatSpecial = new System.Globalization.CultureInfo("en-US").NumberFormat;
             formatSpecial.NumberDecimalDigits = 2;
             formatSpecial.NumberDecimalSeparator = ".";
 
-            str = strValue.ToString("f", formatSpecial);
-
-            return str;
+            return value.ToString("f", formatSpecial);
         }
 
         private string GetProductType(string TYPE,int count)

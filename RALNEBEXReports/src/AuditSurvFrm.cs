@@ -83,7 +83,7 @@ namespace RALNEBEXReports
                 catch (Exception exception)
                 {
                     this.Cursor = Cursors.Default;
-                    MessageBox.Show(exception.Message.ToString());
+                    MessageBox.Show(exception.Message);
                     return;
                 }
                 if (sw == null)
@@ -342,40 +342,37 @@ namespace RALNEBEXReports
         /// with '.' and two decimals, so "12345" gives "123.45". A value that cannot be parsed
         /// throws, and that ends the export loop.
         /// </summary>
-        private  string GetValueDividedByHundred(string TYPE)
+        private  string GetValueDividedByHundred(string lpstr)
         {
-            string TempType = "";
-            if ((TYPE != "") && (TYPE != "-1"))
+            string tempval = "";
+            if ((lpstr != "") && (lpstr != "-1"))
             {
                 double val = 0;
 
-                System.Globalization.NumberFormatInfo numFormat = new System.Globalization.NumberFormatInfo();
-                numFormat.NumberDecimalDigits = 2;
-                numFormat.NumberDecimalSeparator = ".";
-                val = System.Convert.ToDouble(TYPE);
+                val = System.Convert.ToDouble(lpstr);
                 val = val / 100;
-                numFormat = new System.Globalization.CultureInfo("en-US").NumberFormat;
+                System.Globalization.NumberFormatInfo numFormat = new System.Globalization.CultureInfo("en-US").NumberFormat;
                 numFormat.NumberDecimalDigits = 2;
                 numFormat.NumberDecimalSeparator = ".";
-                TempType = val.ToString("f",numFormat);
+                tempval = val.ToString("f",numFormat);
             }
 
             // The sentinel checks come after the division so they override it. "-1" maps to the
             // same twelve nines used by GetUnlimitedValue, "" maps to "-NA-", and "-0.01" maps to
             // "9999999999999.99" even though it was also divided.
-            if (TYPE == "-1")
+            if (lpstr == "-1")
             {
-                TempType = "999999999999";
+                tempval = "999999999999";
             }
-            else if (TYPE == "")
+            else if (lpstr == "")
             {
-                TempType = "-NA-";
+                tempval = "-NA-";
             }
-            else if (TYPE == "-0.01")
+            else if (lpstr == "-0.01")
             {
-                TempType = "9999999999999.99";
+                tempval = "9999999999999.99";
             }
-            return TempType;
+            return tempval;
         }
 
 
@@ -391,13 +388,10 @@ namespace RALNEBEXReports
             {
                 double val = 0;
 
-                System.Globalization.NumberFormatInfo numFormat = new System.Globalization.NumberFormatInfo();
-                numFormat.NumberDecimalDigits = 3;
-                numFormat.NumberDecimalSeparator = ".";
                 val = System.Convert.ToDouble(lpstr);
                 val = val / 10000;
 
-                numFormat = new System.Globalization.CultureInfo("en-US").NumberFormat;
+                System.Globalization.NumberFormatInfo numFormat = new System.Globalization.CultureInfo("en-US").NumberFormat;
                 numFormat.NumberDecimalDigits = 3;
                 numFormat.NumberDecimalSeparator = ".";
                 tempval = val.ToString("f", numFormat);
