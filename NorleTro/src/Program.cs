@@ -29,7 +29,7 @@ namespace NorleTro
         public static string exeversion, exename, batname;
         public static string regpath = "", reg64path = "";
         public static Chilkat.SFtp sftp;
-        public static string InstallationPath = "", sftpZipName = "", Masterpath = "", ErrorCodespath = "", BhavCopypath = "", backuppath = "", S3path = "";
+        public static string InstallationPath = "", clientZipName = "", Masterpath = "", ErrorCodespath = "", BhavCopypath = "", backuppath = "", clientRemotePath = "";
         public static string remote_exeupdateflag = "";
         public static string remote_launcherversion = "", Local_launcherversion = "";        
         public static System.Windows.Forms.NotifyIcon notify;
@@ -143,7 +143,7 @@ namespace NorleTro
                         reg64path = jsonData.Reg64Path + @"\RALNEBEX DietClient\Application\";
                         exename = jsonData.LauncherexeName.DIET;                        
                         
-                        sftpZipName = jsonData.LauncherexeName.DIET.Replace(".exe", ".zip");
+                        clientZipName = jsonData.LauncherexeName.DIET.Replace(".exe", ".zip");
 
                     }
                     else if (jsonData.LauncherType == "TWS")
@@ -151,7 +151,7 @@ namespace NorleTro
                         regpath = jsonData.Reg32Path + @"\RALNEBEX Client\Application\";
                         reg64path = jsonData.Reg64Path + @"\RALNEBEX Client\Application\";
                         exename = jsonData.LauncherexeName.TWS;                       
-                        sftpZipName = jsonData.LauncherexeName.TWS.Replace(".exe", ".zip");
+                        clientZipName = jsonData.LauncherexeName.TWS.Replace(".exe", ".zip");
                     }
                     else if (jsonData.LauncherType == "CNT")
                     {
@@ -159,7 +159,7 @@ namespace NorleTro
                         reg64path = jsonData.Reg64Path + @"\RALNEBEX Client\Application\";
                         exename = jsonData.LauncherexeName.CNT;
                        
-                        sftpZipName = jsonData.LauncherexeName.CNT.Replace(".exe", ".zip");
+                        clientZipName = jsonData.LauncherexeName.CNT.Replace(".exe", ".zip");
                     }
                     else if (jsonData.LauncherType == "ADMIN")
                     {
@@ -167,18 +167,18 @@ namespace NorleTro
                         reg64path = jsonData.Reg64Path + @"\RALNEBEX Administrator\Application\";
                         exename = jsonData.LauncherexeName.Admin;
                        
-                        sftpZipName = jsonData.LauncherexeName.Admin.Replace(".exe", ".zip");
+                        clientZipName = jsonData.LauncherexeName.Admin.Replace(".exe", ".zip");
                     }
 
                     if (regpath != "" && exename != "")
                     {
                         if (exename.Contains("64"))
                         {
-                            WriteLog("LoadExeVersion", "LoadExeversion", reg64path + "," + exename + "," + sftpZipName);
+                            WriteLog("LoadExeVersion", "LoadExeversion", reg64path + "," + exename + "," + clientZipName);
                         }
                         else
                         {
-                            WriteLog("LoadExeVersion", "LoadExeversion", regpath + "," + exename + "," + sftpZipName);
+                            WriteLog("LoadExeVersion", "LoadExeversion", regpath + "," + exename + "," + clientZipName);
                         }
                         
                         GetVersionDetails(regpath, exename);
@@ -204,25 +204,25 @@ namespace NorleTro
 
                     if (jsonData.LauncherType == "DIET")
                     {
-                        S3path = MemberjsonData.PathSettings.DIET;
+                        clientRemotePath = MemberjsonData.PathSettings.DIET;
                         batname = MemberjsonData.BatSettings.DIET;
                         Reg_Filename = GetRegFilename(exename, MemberjsonData.RegFileSettings.DIET);
                     }
                     else if (jsonData.LauncherType == "TWS")
                     {
-                        S3path = MemberjsonData.PathSettings.TWS;
+                        clientRemotePath = MemberjsonData.PathSettings.TWS;
                         batname = MemberjsonData.BatSettings.TWS;
                         Reg_Filename = GetRegFilename(exename, MemberjsonData.RegFileSettings.TWS);
                     }
                     else if (jsonData.LauncherType == "CNT")
                     {
-                        S3path = MemberjsonData.PathSettings.CNT;
+                        clientRemotePath = MemberjsonData.PathSettings.CNT;
                         batname = MemberjsonData.BatSettings.CNT;
                         Reg_Filename = GetRegFilename(exename, MemberjsonData.RegFileSettings.CNT);
                     }
                     else if (jsonData.LauncherType == "ADMIN")
                     {
-                        S3path = MemberjsonData.PathSettings.Admin;
+                        clientRemotePath = MemberjsonData.PathSettings.Admin;
                         batname = MemberjsonData.BatSettings.Admin;
                         Reg_Filename = GetRegFilename(exename, MemberjsonData.RegFileSettings.Admin);
                     }
@@ -323,20 +323,20 @@ namespace NorleTro
         {
             LoginSettings loginsettings = jsonData.LoginSettings;
             bool connected = false;
-            string localdir = "";
-            string remotedir = "";
+            string localfile = "";
+            string remotefile = "";
             try
             {
                 membername = jsonData.LoginSettings.MemberName;
                 WriteLog("LauncherProcess", "Member Name:", membername);
                 if (!string.IsNullOrEmpty(membername))
                 {
-                    localdir = Path.Combine(Directory.GetCurrentDirectory(), "MemberConfig.json");
-                    remotedir = loginsettings.RemoteFilePath + @"Config/" + membername + @"/" + "MemberConfig.json";
+                    localfile = Path.Combine(Directory.GetCurrentDirectory(), "MemberConfig.json");
+                    remotefile = loginsettings.RemoteFilePath + @"Config/" + membername + @"/" + "MemberConfig.json";
                 }
-                if (System.IO.File.Exists(localdir))
+                if (System.IO.File.Exists(localfile))
                 {
-                    System.IO.File.Delete(localdir);
+                    System.IO.File.Delete(localfile);
                 }
                 WriteLog("LauncherProcess", "Source type:", jsonData.SourceType);
                 switch (jsonData.SourceType)
@@ -348,11 +348,11 @@ namespace NorleTro
                         if (connected)
                         {
                             WriteLog("LauncherProcess", "SFTP Connect..", connected.ToString());
-                            await DownloadFileAsync(sftp, remotedir, localdir);
+                            await DownloadFileAsync(sftp, remotefile, localfile);
                         }
                         else
                         {
-                            await S3Dowloadfiles(remotedir, localdir);
+                            await S3DownloadFile(remotefile, localfile);
                             WriteLog("LauncherProcess", "S3connectFlag :", S3connectFlag.ToString());
                             if (S3connectFlag)
                             {
@@ -364,7 +364,7 @@ namespace NorleTro
                         }
                         break;
                     case "S3":
-                        await S3Dowloadfiles(remotedir, localdir);
+                        await S3DownloadFile(remotefile, localfile);
                         WriteLog("LauncherProcess", "S3connectFlag1 :", S3connectFlag.ToString());
                         if (!S3connectFlag)
                         {
@@ -372,7 +372,7 @@ namespace NorleTro
                             consoleUI.LogMessage("SFTP Connect.. " + connected.ToString());
                             if (connected)
                             {
-                                await DownloadFileAsync(sftp, remotedir, localdir);
+                                await DownloadFileAsync(sftp, remotefile, localfile);
                                 if (SFTPconnectFlag)
                                 {
                                     jsonData.SourceType = "SFTP"; 
@@ -386,10 +386,10 @@ namespace NorleTro
 
                 }
                 
-                if (System.IO.File.Exists(localdir))
+                if (System.IO.File.Exists(localfile))
                 {
                     WriteLog("DownloadMember", "DownloadMember", "Member config file downloaded");
-                    MemberjsonData = JsonConvert.DeserializeObject<MemberJsonData>(File.ReadAllText(localdir));                    
+                    MemberjsonData = JsonConvert.DeserializeObject<MemberJsonData>(File.ReadAllText(localfile));                    
                 }
                 else
                 {
@@ -413,14 +413,14 @@ namespace NorleTro
                     string straccesskey = membersettings.S3accessKey;
                     string strsecretkey = membersettings.S3secretKey;
                     string strbucketname = membersettings.S3bucketName;
-                    remotedir = membersettings.RemoteFilePath + @"Version.json";
-                    localdir = System.IO.Path.Combine(Directory.GetCurrentDirectory(), "Version.json");
-                    WriteLog("LauncherProcess", "step 2:", "versionFilePath :" + localdir);
+                    remotefile = membersettings.RemoteFilePath + @"Version.json";
+                    localfile = System.IO.Path.Combine(Directory.GetCurrentDirectory(), "Version.json");
+                    WriteLog("LauncherProcess", "step 2:", "versionFilePath :" + localfile);
                     consoleUI.LogMessage("Downloading version.json..");
                     WriteLog("LauncherProcess", "step 2:", "DownloadVersionFile From :" + MemberjsonData.SourceType);
-                    if (System.IO.File.Exists(localdir))
+                    if (System.IO.File.Exists(localfile))
                     {
-                        System.IO.File.Delete(localdir);
+                        System.IO.File.Delete(localfile);
                     }
                     
                     switch (jsonData.SourceType)
@@ -431,11 +431,11 @@ namespace NorleTro
                             consoleUI.LogMessage("SFTP Connect.. " + connected.ToString());
                             if (connected)
                             {
-                                await DownloadFileAsync(sftp, remotedir, localdir);
+                                await DownloadFileAsync(sftp, remotefile, localfile);
                             }
                             else
                             {
-                                await S3Dowloadfiles(remotedir, localdir);
+                                await S3DownloadFile(remotefile, localfile);
                                 if (S3connectFlag)
                                 {
                                     MemberjsonData.SourceType = "S3";
@@ -446,14 +446,14 @@ namespace NorleTro
                             }
                             break;
                         case "S3":
-                            await S3Dowloadfiles(remotedir, localdir);
+                            await S3DownloadFile(remotefile, localfile);
                             if (!S3connectFlag)
                             {
                                 connected = SFTPConnect();
                                 consoleUI.LogMessage("SFTP Connect.. " + connected.ToString());
                                 if (connected)
                                 {
-                                    await DownloadFileAsync(sftp, remotedir, localdir);
+                                    await DownloadFileAsync(sftp, remotefile, localfile);
                                     if (SFTPconnectFlag)
                                     {
                                         MemberjsonData.SourceType = "SFTP";
@@ -466,13 +466,13 @@ namespace NorleTro
                             break;
                     }
 
-                    if (System.IO.File.Exists(localdir))
+                    if (System.IO.File.Exists(localfile))
                     {
-                        string remoterversion = GetRemoteVersion(localdir);
-                        if (remoterversion != null && exeversion != null)
+                        string remoteversion = GetRemoteVersion(localfile);
+                        if (remoteversion != null && exeversion != null)
                         {
                             var updateflag = false;
-                            WriteLog("GetRemoteversion", "step 3:", "remote_launcherversion :" + remote_launcherversion + "Exe_remoterversion :" + remoterversion);
+                            WriteLog("GetRemoteversion", "step 3:", "remote_launcherversion :" + remote_launcherversion + "Exe_remoterversion :" + remoteversion);
                             if (!string.IsNullOrEmpty(remote_launcherversion) && !string.IsNullOrEmpty(Local_launcherversion))
                             {
                                 updateflag = compareversion(remote_launcherversion, Local_launcherversion);
@@ -492,7 +492,7 @@ namespace NorleTro
                                 }
                                 else
                                 {
-                                    await S3Dowloadfiles(remotelauncherpath, localFilePath, straccesskey, strsecretkey, strbucketname);
+                                    await S3DownloadFile(remotelauncherpath, localFilePath, straccesskey, strsecretkey, strbucketname);
                                 }
                                 if (System.IO.File.Exists(localFilePath))
                                 {
@@ -521,7 +521,7 @@ namespace NorleTro
                                 else if (MemberjsonData.SourceType == "S3")
                                 {
                                     consoleUI.LogMessage("Master Files Downloading started..");
-                                    await S3Dowloadfiles(remotemasterpath, localmasterpath, straccesskey, strsecretkey, strbucketname);
+                                    await S3DownloadFile(remotemasterpath, localmasterpath, straccesskey, strsecretkey, strbucketname);
                                     WriteLog("Launcher process", "step 7:", "Master Files Downloaded");
                                 }
                                 if (System.IO.File.Exists(localmasterpath))
@@ -550,7 +550,7 @@ namespace NorleTro
                                     else if (MemberjsonData.SourceType == "S3")
                                     {
                                         consoleUI.LogMessage("ErrorCodes Files Downloading started..");
-                                        await S3Dowloadfiles(remoteErrorcodepath, localErrorcodepath, straccesskey, strsecretkey, strbucketname);
+                                        await S3DownloadFile(remoteErrorcodepath, localErrorcodepath, straccesskey, strsecretkey, strbucketname);
                                         WriteLog("Launcher process", "step 7:", "ErrorCodes Files Downloaded");
                                         consoleUI.LogMessage("ErrorCodes Files Download completed.");
                                     }
@@ -580,7 +580,7 @@ namespace NorleTro
                                     else if (MemberjsonData.SourceType == "S3")
                                     {
                                         consoleUI.LogMessage("BhavCopy Files Downloading started..");
-                                        await S3Dowloadfiles(remoteBhavCopypath, localBhavCopypath, straccesskey, strsecretkey, strbucketname);
+                                        await S3DownloadFile(remoteBhavCopypath, localBhavCopypath, straccesskey, strsecretkey, strbucketname);
                                         WriteLog("Launcher process", "step 7:", "BhavCopy Files Downloaded");
                                         consoleUI.LogMessage("BhavCopy Files Download completed.");
                                     }
@@ -610,7 +610,7 @@ namespace NorleTro
                                     else if (MemberjsonData.SourceType == "S3")
                                     {
                                         consoleUI.LogMessage("Misc Files Downloading started..");
-                                        await S3Dowloadfiles(remoteMiscpath, localMiscpath, straccesskey, strsecretkey, strbucketname);
+                                        await S3DownloadFile(remoteMiscpath, localMiscpath, straccesskey, strsecretkey, strbucketname);
                                         WriteLog("Launcher process", "step 7:", "Misc Files Downloaded");
                                         consoleUI.LogMessage("Misc Files Download completed.");
                                     }
@@ -631,9 +631,9 @@ namespace NorleTro
                                 }
                             }
                             var exeupdateflag = false;
-                            if (!string.IsNullOrEmpty(remoterversion) && !string.IsNullOrEmpty(exeversion))
+                            if (!string.IsNullOrEmpty(remoteversion) && !string.IsNullOrEmpty(exeversion))
                             {
-                                exeupdateflag = compareversion(remoterversion, exeversion);
+                                exeupdateflag = compareversion(remoteversion, exeversion);
                             }
                             WriteLog("Launcher process", "step 10:", "Exe Version Need to update :" + exeupdateflag.ToString());
                             consoleUI.LogMessage("Higher version Application is Available  :" + exeupdateflag.ToString());
@@ -643,8 +643,8 @@ namespace NorleTro
                                                         MessageBoxButtons.YesNo,
                                                         MessageBoxIcon.Question) == DialogResult.Yes)
                                 {
-                                    string zippath =membersettings.RemoteFilePath + S3path + sftpZipName;
-                                    string localpath = System.IO.Path.Combine(InstallationPath, sftpZipName);
+                                    string zippath =membersettings.RemoteFilePath + clientRemotePath + clientZipName;
+                                    string localpath = System.IO.Path.Combine(InstallationPath, clientZipName);
                                     if (System.IO.File.Exists(localpath))
                                     {
                                         System.IO.File.Delete(localpath);
@@ -658,7 +658,7 @@ namespace NorleTro
                                     }
                                     else
                                     {
-                                        await S3Dowloadfiles(zippath, localpath, straccesskey, strsecretkey, strbucketname);
+                                        await S3DownloadFile(zippath, localpath, straccesskey, strsecretkey, strbucketname);
                                     }
                                     if (System.IO.File.Exists(localpath))
                                     {
@@ -672,11 +672,11 @@ namespace NorleTro
                                         {
                                             WriteLog("Launcher process", "step 12:", "Create Backup Files Completed..");
                                             consoleUI.LogMessage("Creating Backup Files Done.");
-                                            consoleUI.LogMessage("Updating.. " + sftpZipName);                                           
+                                            consoleUI.LogMessage("Updating.. " + clientZipName);                                           
                                             WriteLog("Launcher process", "step 15:", "Unzip latest exe Started");
                                             consoleUI.LogMessage("Unzip latest exe Started..");
-                                            UnzipBinaries(System.IO.Path.Combine(InstallationPath, sftpZipName));
-                                            System.IO.File.Copy(localdir, System.IO.Path.Combine(InstallationPath, "Version.json"), true);
+                                            UnzipBinaries(System.IO.Path.Combine(InstallationPath, clientZipName));
+                                            System.IO.File.Copy(localfile, System.IO.Path.Combine(InstallationPath, "Version.json"), true);
                                             consoleUI.LogMessage("Unzip latest exe successfully done..");
                                             WriteLog("Launcher process", "step 16:", "Successfully Launching :" + exename);
                                         }
@@ -1239,9 +1239,9 @@ namespace NorleTro
             log.WriteLine(new string(' ', 80));
             log.Close();
         }
-        private static async Task S3Dowloadfiles(string objectKey, string localFilePath)
+        private static async Task S3DownloadFile(string objectKey, string localFilePath)
         {
-            bool strconnect = false;
+            bool s3reached = false;
             bool sftpsuccess = false;
             string strexception = "";
             string accessKey = DecryptString(jsonData.LoginSettings.S3accessKey);
@@ -1265,7 +1265,7 @@ namespace NorleTro
                         await responseStream.CopyToAsync(fileStream);
                         Console.WriteLine($"File downloaded to: {localFilePath}");
                     }
-                    strconnect = true;
+                    s3reached = true;
                 }
             }
 
@@ -1273,7 +1273,7 @@ namespace NorleTro
             {
                 if (!ex.ErrorCode.Contains("Proxy"))
                 {
-                    strconnect = true;
+                    s3reached = true;
                     strexception = ex.Message;
                     WriteLog("S3download", "S3bucket Path not exist", "bucketName:" + bucketName + " S3path :" + objectKey + ", " + strexception); 
                     consoleUI.LogMessage(" S3bucket Path not exist" + strexception);
@@ -1303,7 +1303,7 @@ namespace NorleTro
             {
                 s3Client.Dispose();// may or may not be needed, can't hurt though
             }
-            if (!strconnect && !sftpsuccess)
+            if (!s3reached && !sftpsuccess)
             {
                 WriteLog("S3download", "S3download",  strexception);
                 consoleUI.LogMessage("Something went wrong.Contact Administrator." + strexception);
@@ -1312,17 +1312,17 @@ namespace NorleTro
                 consoleUI.Dispose();
             }
         }
-        private static async Task S3Dowloadfiles(string objectKey, string localFilePath, string accessKey, string secretKey, string bucketName)
+        private static async Task S3DownloadFile(string objectKey, string localFilePath, string accessKey, string secretKey, string bucketName)
         {
-            bool strconnect = false;
+            bool s3reached = false;
             bool sftpsuccess = false;
             string strexception = "";
             if (!string.IsNullOrEmpty(accessKey) && !string.IsNullOrEmpty(secretKey) && !string.IsNullOrEmpty(bucketName))
             {
-                string strSK = DecryptString(accessKey);
-                string strSS = DecryptString(secretKey);
+                string decryptedAccessKey = DecryptString(accessKey);
+                string decryptedSecretKey = DecryptString(secretKey);
 
-                IAmazonS3 s3Client = new AmazonS3Client(strSK, strSS, RegionEndpoint.APSouth1);
+                IAmazonS3 s3Client = new AmazonS3Client(decryptedAccessKey, decryptedSecretKey, RegionEndpoint.APSouth1);
                 try
                 {
                     var request = new GetObjectRequest
@@ -1339,14 +1339,14 @@ namespace NorleTro
                             await responseStream.CopyToAsync(fileStream);
                             Console.WriteLine($"File downloaded to: {localFilePath}");
                         }
-                        strconnect = true;
+                        s3reached = true;
                     }
                 }
                 catch (Amazon.S3.AmazonS3Exception ex)
                 {
                     if (!ex.ErrorCode.Contains("Proxy"))
                     {
-                        strconnect = true;
+                        s3reached = true;
                         strexception = ex.Message;
                         WriteLog("S3download", "S3bucket Path not exist", "bucketName:" + bucketName + " S3path :" + objectKey + ", " + strexception);
                         consoleUI.LogMessage(" S3bucket Path not exist" + strexception);
@@ -1376,7 +1376,7 @@ namespace NorleTro
                 {
                     s3Client.Dispose();// may or may not be needed, can't hurt though
                 }
-                if (!strconnect && !sftpsuccess)
+                if (!s3reached && !sftpsuccess)
                 {
                     WriteLog("S3download", "S3download", strexception);
                     consoleUI.LogMessage("Something went wrong.Contact Administrator." + strexception);
