@@ -46,8 +46,6 @@ namespace NorleTro
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             consoleUI = new ConsoleUI();
             try
             {
@@ -239,8 +237,7 @@ namespace NorleTro
         }
         public static string GetRegFilename(string exename, string regfilename)
         {
-            string Reg_Filename = regfilename;
-            string[] splitregfilename = Reg_Filename.Split(new[] { '.' });
+            string[] splitregfilename = regfilename.Split(new[] { '.' });
             if (exename.Contains("64"))
             {
                 regfilename = splitregfilename[0] + "64.reg";
@@ -281,21 +278,21 @@ namespace NorleTro
                             {
                                 path = path.ToString() + @"\";
                             }
-                            InstallationPath = System.IO.Path.Combine(path.ToString());
+                            InstallationPath = path.ToString();
                             Masterpath = System.IO.Path.Combine(path.ToString(), "Masters");
                             backuppath = System.IO.Path.Combine(path.ToString(), "Backup");
                             ErrorCodespath = System.IO.Path.Combine(path.ToString(), "ErrorCodes");
                             BhavCopypath = System.IO.Path.Combine(path.ToString(), "BhavCopy");
                             
-                            WriteLog("GetVersionDetails", "InstallationPath", InstallationPath.ToString());
-                            exeversion = GetRemoteVersion(System.IO.Path.Combine(InstallationPath.ToString(), "Version.json"));
+                            WriteLog("GetVersionDetails", "InstallationPath", InstallationPath);
+                            exeversion = GetRemoteVersion(System.IO.Path.Combine(InstallationPath, "Version.json"));
                             consoleUI.LogMessage("InstallationPath.." + InstallationPath);
 
                             if (System.IO.Directory.Exists(InstallationPath + @"\" + "Launcher"))
                             {
                                 var folder = new DirectoryInfo(InstallationPath + @"\" + "Launcher");
                                 var info = folder.GetFiles("*GartaFen.exe*")[0];
-                                Local_launcherversion = FileVersionInfo.GetVersionInfo(info.FullName.ToString()).FileVersion;
+                                Local_launcherversion = FileVersionInfo.GetVersionInfo(info.FullName).FileVersion;
 
                             }
                             WriteLog("GetVersionDetails", "step 1:", "Launcherversion :" + Local_launcherversion + "Local " + exename + " Version" + exeversion);
@@ -838,8 +835,7 @@ namespace NorleTro
         {
             try
             {
-                bool dwflag = await Task.Run(() => sftp.DownloadFileByName(remoteFilePath, localFilePath));
-                return dwflag;
+                return await Task.Run(() => sftp.DownloadFileByName(remoteFilePath, localFilePath));
             }
             catch (Exception ex)
             {
@@ -1235,7 +1231,7 @@ namespace NorleTro
 
             string strFileName = "Log" + DateTime.Now.ToString("ddMMyyyy");
             StreamWriter log = new StreamWriter(strpath + strFileName + ".txt", true);
-            log.WriteLine(strdetails.ToString());
+            log.WriteLine(strdetails);
             log.WriteLine(new string(' ', 80));
             log.Close();
         }
